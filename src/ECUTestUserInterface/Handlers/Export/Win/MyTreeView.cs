@@ -1033,11 +1033,19 @@ namespace torneTec.EIF.GUI.Exporter.Base
 					if (SelNodes.Count > 0)
 					{
 						ExportMainForm.PerformSelect(this.Parent, SelNode);
+						e.Handled = true; // the check boxes are set: Mono's TreeView must not toggle them again
 					}
 					break;
 				case Keys.Shift:
 				case Keys.Control:
 					e.Handled = true;
+					break;
+				default:
+					// Mono does not hand the shortcut keys of a context menu to its items
+					if (ContextMenuStrip != null)
+						foreach (ToolStripMenuItem item in ContextMenuStrip.Items)
+							if (item.ShortcutKeys == e.KeyData)
+								item.PerformClick();
 					break;
 			}
 			if (e.Handled)
