@@ -75,19 +75,15 @@ namespace torneTec.EIF.GUI
     public class Container : IDisposable
     {
         private readonly Dictionary<object, object> entries = new Dictionary<object, object>();
+        private readonly string name;
+        private readonly string description;
 
         /// <summary>an empty container</summary>
         public Container(string name, string description)
         {
-            Name = name;
-            Description = description;
+            this.name = name;
+            this.description = description;
         }
-
-        /// <summary>name of the container</summary>
-        public string Name { get; private set; }
-
-        /// <summary>description of the container</summary>
-        public string Description { get; private set; }
 
         /// <summary>adds a value under a name</summary>
         public void Add(string key, object value)
@@ -124,7 +120,7 @@ namespace torneTec.EIF.GUI
         /// <summary>a copy holding the same entries</summary>
         public Container Clone()
         {
-            Container copy = new Container(Name, Description);
+            Container copy = new Container(name, description);
             copy.AddAll(this);
             return copy;
         }

@@ -30,7 +30,7 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
             exporterBase = new ExporterBase(Object.CreateObject<Object>("torneTec.EIF.GUI.Exporter"));
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Environment.CurrentDirectory = oldFolder;
         }
