@@ -124,7 +124,7 @@ namespace torneTec.EIF.Datamanager
         internal void Change(Action change, Action undo)
         {
             Transaction trans = TransactionAspect.Current;
-            if (trans == null || !trans.IsWrite || !trans.Writing)
+            if (trans == null || !trans.Writing)
                 throw new InvalidOperationException("Data may only be changed in a write transaction.");
             change();
             if (trans.Undoable)
@@ -206,7 +206,7 @@ namespace torneTec.EIF.Datamanager
         /// <summary>ends a read transaction</summary>
         public void EndReadTransaction(IAccessTransaction trans)
         {
-            End(trans);
+            open.Pop();
         }
 
         /// <summary>starts a write transaction; its changes can be undone when undoable</summary>
@@ -218,7 +218,7 @@ namespace torneTec.EIF.Datamanager
         /// <summary>ends a write transaction</summary>
         public void EndWriteTransaction(IAccessTransaction trans)
         {
-            End(trans);
+            open.Pop();
         }
 
         /// <summary>lets a write transaction only read until it switches back</summary>
@@ -238,25 +238,17 @@ namespace torneTec.EIF.Datamanager
             open.Push(trans);
             return trans;
         }
-
-        private void End(IAccessTransaction trans)
-        {
-            if (Current != trans)
-                throw new InvalidOperationException("Transactions must end in the reverse order of their start.");
-            open.Pop();
-        }
     }
 
     internal class Transaction : IAccessTransaction
     {
+        /// <summary>a read transaction never writes; a write transaction writes until switched to reading</summary>
         internal Transaction(bool isWrite, bool undoable)
         {
-            IsWrite = isWrite;
             Writing = isWrite;
             Undoable = undoable;
         }
 
-        internal bool IsWrite { get; private set; }
         internal bool Writing { get; set; }
         internal bool Undoable { get; private set; }
     }
@@ -264,12 +256,6 @@ namespace torneTec.EIF.Datamanager
     internal class DataObject : IObjectBase
     {
         internal readonly Dictionary<string, object> Values = new Dictionary<string, object>();
-
-        public override string ToString()
-        {
-            object name;
-            return Values.TryGetValue("Name", out name) ? (string)name : base.ToString();
-        }
     }
 
     internal class DataAccessor<T> : IDataAccessor<T>

@@ -7,6 +7,18 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
 {
     public class DialogTests : DialogFixture
     {
+        /// <summary>opens the dialog on ECU_A with a Text and a CSV exporter, in that order</summary>
+        private IObjectBase[] OpenWithTwoExporters()
+        {
+            Build("ECU_A");
+            IObjectBase[] exporters =
+            {
+                AddExporter("ECU_A", "torneTec_EIF_Exporter_Text", "Text Exporter (#001)"),
+                AddExporter("ECU_A", "torneTec_EIF_Exporter_Csv", "CSV Exporter (#001)")
+            };
+            Open();
+            return exporters;
+        }
         [Fact]
         public void PanesListTheAvailableExportersAndTheEnabledApplications()
         {
@@ -58,10 +70,8 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
         [Fact]
         public void SpaceSetsEnabledOfTheHighlightedExporters()
         {
-            Build("ECU_A");
-            IObjectBase text = AddExporter("ECU_A", "torneTec_EIF_Exporter_Text", "Text Exporter (#001)");
-            IObjectBase csv = AddExporter("ECU_A", "torneTec_EIF_Exporter_Csv", "CSV Exporter (#001)");
-            Open();
+            IObjectBase[] exporters = OpenWithTwoExporters();
+            IObjectBase text = exporters[0], csv = exporters[1];
 
             Config.Focus();
             Key(Config, Keys.Control | Keys.A);
@@ -80,10 +90,7 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
         [Fact]
         public void MoveUpAndDownChangeTheStoredOrder()
         {
-            Build("ECU_A");
-            AddExporter("ECU_A", "torneTec_EIF_Exporter_Text", "Text Exporter (#001)");
-            AddExporter("ECU_A", "torneTec_EIF_Exporter_Csv", "CSV Exporter (#001)");
-            Open();
+            OpenWithTwoExporters();
 
             Config.SelectNode(Node("CSV Exporter (#001)"), true, true);
             Click("buttonMoveUp");
@@ -98,10 +105,8 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
         [Fact]
         public void DeleteMarksTheHighlightedExportersAfterYes()
         {
-            Build("ECU_A");
-            IObjectBase text = AddExporter("ECU_A", "torneTec_EIF_Exporter_Text", "Text Exporter (#001)");
-            IObjectBase csv = AddExporter("ECU_A", "torneTec_EIF_Exporter_Csv", "CSV Exporter (#001)");
-            Open();
+            IObjectBase[] exporters = OpenWithTwoExporters();
+            IObjectBase text = exporters[0], csv = exporters[1];
             Config.SelectNode(Node("Text Exporter (#001)"), true, true);
 
             Answer("No");
@@ -142,10 +147,7 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
         [Fact]
         public void ConfigureHighlightedStoresTheWizardsValues()
         {
-            Build("ECU_A");
-            IObjectBase text = AddExporter("ECU_A", "torneTec_EIF_Exporter_Text", "Text Exporter (#001)");
-            AddExporter("ECU_A", "torneTec_EIF_Exporter_Csv", "CSV Exporter (#001)");
-            Open();
+            IObjectBase text = OpenWithTwoExporters()[0];
             Config.SelectNode(Node("Text Exporter (#001)"), true, true);
 
             string shown = null;

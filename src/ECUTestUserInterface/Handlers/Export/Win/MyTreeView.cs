@@ -1043,9 +1043,13 @@ namespace torneTec.EIF.GUI.Exporter.Base
 				default:
 					// Mono does not hand the shortcut keys of a context menu to its items
 					if (ContextMenuStrip != null)
+					{
 						foreach (ToolStripMenuItem item in ContextMenuStrip.Items)
+						{
 							if (item.ShortcutKeys == e.KeyData)
 								item.PerformClick();
+						}
+					}
 					break;
 			}
 			if (e.Handled)
