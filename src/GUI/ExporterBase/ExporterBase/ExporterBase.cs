@@ -41,6 +41,7 @@ namespace torneTec.EIF.GUI.Exporter.Base
             ExportMainForm process = new ExportMainForm(guiAccess, (Object)Tool);
             if (process.ShowDialog(parent) != System.Windows.Forms.DialogResult.OK)
                 undo.PerformUndoClearRedo(aktPos);
+            process.Dispose();
         }
 
         /// <summary>performs the exporter</summary>
