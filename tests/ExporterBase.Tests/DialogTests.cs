@@ -85,6 +85,13 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
             Assert.False(Get<bool>(text, "Enabled"));
             Assert.True(Get<bool>(csv, "Enabled"));
             Assert.True(Node("CSV Exporter (#001)").Checked);
+
+            // Ctrl+click twice: Text Exporter (#001) is focused but not highlighted; Space toggles it alone
+            Config.ToggleNode(Node("Text Exporter (#001)"), true);
+            Config.ToggleNode(Node("Text Exporter (#001)"), true);
+            Key(Config, Keys.Space);
+            Assert.True(Get<bool>(text, "Enabled"));
+            Assert.True(Node("Text Exporter (#001)").Checked);
         }
 
         [Fact]

@@ -359,7 +359,7 @@ namespace torneTec.EIF.GUI.Exporter.Base
                 else
                 {
                     IObjectBase obj = (IObjectBase)e.Node.Tag;
-                    datEnabled.SetValue(obj, e.Node.Checked);
+                    datEnabled.SetValue(obj, value);
                     e.Node.Checked = value;
                 }
                 access.TransactionAspect.EndWriteTransaction(trans);
