@@ -73,5 +73,15 @@ namespace torneTec.EIF.GUI.Exporter.Base.Tests
             Assert.Equal(new[] { "ECU_A" }, Texts(Config.SelNodes));
             Assert.Equal(new[] { false, false, false, false }, Buttons());
         }
+
+        [Fact]
+        public void ExpandAndCollapseAllKeepAnEmptyTreeWorking()
+        {
+            Build("ECU_A:disabled");
+            Open();
+            Key(Config, Keys.Control | Keys.E);
+            Key(Config, Keys.Control | Keys.Q);
+            Assert.Empty(Config.Nodes);
+        }
     }
 }

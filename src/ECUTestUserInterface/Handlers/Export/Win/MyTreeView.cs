@@ -1002,7 +1002,8 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						else
 						{
 							this.ExpandAll();
-							this.SelectedNode = this.Nodes[0];
+							if (this.Nodes.Count > 0)
+								this.SelectedNode = this.Nodes[0];
 						}
 					}
 					break;
@@ -1025,7 +1026,8 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						else
 						{
 							this.CollapseAll();
-							this.SelectedNode = this.Nodes[0];
+							if (this.Nodes.Count > 0)
+								this.SelectedNode = this.Nodes[0];
 						}
 					}
 					break;
