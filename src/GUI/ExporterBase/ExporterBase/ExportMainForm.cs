@@ -142,12 +142,12 @@ namespace torneTec.EIF.GUI.Exporter.Base
             treeViewConfig_AfterSelect(null, null); // init button 
 
             objExporterBase = Object.CreateObject<Object>("torneTec.EIF.GUI.Exporter");
-            IEnumerable<string> SubObject = objExporterBase.GetChildNames();
+            IEnumerable<string> childNames = objExporterBase.GetChildNames();
 
-            foreach (string Obj in SubObject)
+            foreach (string childName in childNames)
             {
-                IFExport objName = objExporterBase.GetInterface<IFExport>(Obj);
-                objName.Config(this.Tool, null);
+                IFExport exporter = objExporterBase.GetInterface<IFExport>(childName);
+                exporter.Config(this.Tool, null);
             }
         }
 
@@ -305,13 +305,13 @@ namespace torneTec.EIF.GUI.Exporter.Base
                 newNode.Checked = true;
                 newNode.Tag = exporter;
 
-                IFExportChildren expChildrenOnj = objExporterBase.GetInterface<IFExportChildren>(generatorInfo);
-                if (expChildrenOnj != null)
+                IFExportChildren expChildrenObj = objExporterBase.GetInterface<IFExportChildren>(generatorInfo);
+                if (expChildrenObj != null)
                 {
                     access.TransactionAspect.SwitchToReadingState(trans);
-                    foreach (string children in expChildrenOnj.GetProperties(exporter))
+                    foreach (string property in expChildrenObj.GetProperties(exporter))
                     {
-                        TreeNode child = newNode.Nodes.Add(children);
+                        TreeNode child = newNode.Nodes.Add(property);
                         SetStateImageIndex(child, 0);
                     }
                     access.TransactionAspect.SwitchToWritingState(trans);
@@ -639,9 +639,9 @@ namespace torneTec.EIF.GUI.Exporter.Base
             IFExportChildren Children = objExporterBase.GetInterface<IFExportChildren>(exporter);
             if (Children != null)
             {
-                foreach (string page in Children.GetProperties(obj))
+                foreach (string property in Children.GetProperties(obj))
                 {
-                    TreeNode child = tn.Nodes.Add(page);
+                    TreeNode child = tn.Nodes.Add(property);
                     SetStateImageIndex(child, 0);
                 }
             }
@@ -672,11 +672,11 @@ namespace torneTec.EIF.GUI.Exporter.Base
 
         private void RemoveAllExporterConfigDialogs()
         {
-            IEnumerable<string> SubObject = objExporterBase.GetChildNames();
+            IEnumerable<string> childNames = objExporterBase.GetChildNames();
 
-            foreach (string Obj in SubObject)
+            foreach (string childName in childNames)
             {
-                IFExportChildren children = objExporterBase.GetInterface<IFExportChildren>(Obj);
+                IFExportChildren children = objExporterBase.GetInterface<IFExportChildren>(childName);
                 children.RemoveAll();
             }
         }
@@ -695,7 +695,7 @@ namespace torneTec.EIF.GUI.Exporter.Base
                 return;
             }
 
-            System.Drawing.Point mousePos = treeViewExporters.PointToClient(new System.Drawing.Point(System.Windows.Forms.Cursor.Position.X, System.Windows.Forms.Cursor.Position.Y));
+            System.Drawing.Point mousePos = treeViewExporters.PointToClient(System.Windows.Forms.Cursor.Position);
             TreeNode nodeOver = treeViewExporters.GetNodeAt(mousePos);
 
             if (nodeOver != null)
@@ -769,7 +769,7 @@ namespace torneTec.EIF.GUI.Exporter.Base
                 return;
             }
 
-            System.Drawing.Point mousePos = treeViewConfig.PointToClient(new System.Drawing.Point(System.Windows.Forms.Cursor.Position.X, System.Windows.Forms.Cursor.Position.Y));
+            System.Drawing.Point mousePos = treeViewConfig.PointToClient(System.Windows.Forms.Cursor.Position);
             TreeNode nodeOver = treeViewConfig.GetNodeAt(mousePos);
 
             if (nodeOver != null && nodeOver.Level == treeViewConfig.Ilevel)
