@@ -455,19 +455,19 @@ namespace torneTec.EIF.GUI.Exporter.Base
         /// <param name="bChangeSelNode">if set to <c>true</c> The function can change the active TreeNote.</param>
 		public void SelectAllNodes(int iLevel, bool bChangeSelNode)
 		{
-			foreach(TreeNode TreeNode in this.Nodes)
+			foreach(TreeNode childNode in this.Nodes)
 			{
-				if (TreeNode.Level == iLevel)
+				if (childNode.Level == iLevel)
 				{
-					SelectNode(TreeNode, bChangeSelNode, true);
+					SelectNode(childNode, bChangeSelNode, true);
 				}
-				else if (TreeNode.Level >= iLevel)
+				else if (childNode.Level >= iLevel)
 				{
 					break;
 				}
 				else
 				{
-					SelectAllNodes(TreeNode, iLevel, bChangeSelNode);
+					SelectAllNodes(childNode, iLevel, bChangeSelNode);
 				}
 			}
 		}
@@ -481,19 +481,19 @@ namespace torneTec.EIF.GUI.Exporter.Base
         /// <param name="bChangeSelNode">if set to <c>true</c> The function can change the active TreeNote.</param>
 		public void SelectAllNodes(TreeNode tn, int iLevel, bool bChangeSelNode)
 		{
-			foreach (TreeNode TreeNode in tn.Nodes)
+			foreach (TreeNode childNode in tn.Nodes)
 			{
-				if (TreeNode.Level == iLevel)
+				if (childNode.Level == iLevel)
 				{
-					SelectNode(TreeNode, bChangeSelNode, true);
+					SelectNode(childNode, bChangeSelNode, true);
 				}
-				else if (TreeNode.Level >= iLevel)
+				else if (childNode.Level >= iLevel)
 				{
 					break;
 				}
 				else
 				{
-					SelectAllNodes(TreeNode, iLevel, bChangeSelNode);
+					SelectAllNodes(childNode, iLevel, bChangeSelNode);
 				}
 			}
 		}
@@ -539,10 +539,10 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						{
 							if (oldTreeNode.Parent != null && oldTreeNode.Parent.Level == (Ilevel - 1))
 							{
-								int iop = oldTreeNode.Parent.Index + 1;
-								if (iop < Nodes.Count)
+								int mainIndex = oldTreeNode.Parent.Index + 1;
+								if (mainIndex < Nodes.Count)
 								{
-									TreeNode main = Nodes[iop];
+									TreeNode main = Nodes[mainIndex];
 
 									if (main != null)
 									{
@@ -597,10 +597,10 @@ namespace torneTec.EIF.GUI.Exporter.Base
 							if (oldTreeNode.Parent != null && oldTreeNode.Parent.Level == (Ilevel - 1))
 							{
 								{
-									int iop = oldTreeNode.Parent.Index - 1;
-									if (iop >= 0)
+									int mainIndex = oldTreeNode.Parent.Index - 1;
+									if (mainIndex >= 0)
 									{
-										TreeNode main = Nodes[iop];
+										TreeNode main = Nodes[mainIndex];
 
 										if (main != null)
 										{
@@ -614,10 +614,10 @@ namespace torneTec.EIF.GUI.Exporter.Base
 							{
                                 if (oldTreeNode.Parent == null)
                                 {
-                                    int iop = oldTreeNode.Index - 1;
-                                    if (iop >= 0)
+                                    int mainIndex = oldTreeNode.Index - 1;
+                                    if (mainIndex >= 0)
                                     {
-                                        TreeNode main = Nodes[iop];
+                                        TreeNode main = Nodes[mainIndex];
 
                                         if (main != null)
                                         {
@@ -797,23 +797,23 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						{
 							if (startNode != null)
 							{
-								TreeNode _SelNode = oldNode;
-								SelectNode(_SelNode, true, true);
+								TreeNode currentNode = oldNode;
+								SelectNode(currentNode, true, true);
 
-								while ((_SelNode != null) && (GetPreviousVisibleNode(_SelNode) != null) && (_SelNode != startNode))
+								while ((currentNode != null) && (GetPreviousVisibleNode(currentNode) != null) && (currentNode != startNode))
 								{
-									_SelNode = GetPreviousVisibleNode(_SelNode);
+									currentNode = GetPreviousVisibleNode(currentNode);
 									if (KeyboardModKeyShift(e.Modifiers))
 									{
-										if (!IsTreeNodeSelected(_SelNode))
+										if (!IsTreeNodeSelected(currentNode))
 										{
-											SelectNode(_SelNode, true, true);
+											SelectNode(currentNode, true, true);
 										}
 										else
 										{
-											DeselectNode(GetNextVisibleNode(_SelNode), true);
-											SelNode = _SelNode;
-											SelectedNode = _SelNode;
+											DeselectNode(GetNextVisibleNode(currentNode), true);
+											SelNode = currentNode;
+											SelectedNode = currentNode;
 										}
 									}
 								}
@@ -822,35 +822,35 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						}
 						else
 						{
-							TreeNode _SelNode = oldNode;
+							TreeNode currentNode = oldNode;
 							int nVisibleNodes = ClientRectangle.Height / this.ItemHeight;
 							for (int i = 0; i < nVisibleNodes; i++)
 							{
-								TreeNode temp = _SelNode;
-								_SelNode = GetPreviousVisibleNode(_SelNode);
-								if (_SelNode != null)
+								TreeNode temp = currentNode;
+								currentNode = GetPreviousVisibleNode(currentNode);
+								if (currentNode != null)
 								{
 									if (KeyboardModKeyShift(e.Modifiers))
 									{
-										if (!IsTreeNodeSelected(_SelNode))
+										if (!IsTreeNodeSelected(currentNode))
 										{
-											SelectNode(_SelNode, true, true);
+											SelectNode(currentNode, true, true);
 										}
 										else
 										{
-											DeselectNode(GetNextVisibleNode(_SelNode), true);
-											SelNode = _SelNode;
-											SelectedNode = _SelNode;
+											DeselectNode(GetNextVisibleNode(currentNode), true);
+											SelNode = currentNode;
+											SelectedNode = currentNode;
 										}
 									}
 								}
 								else
 								{
-									_SelNode = temp;
+									currentNode = temp;
 									break;
 								}
 							}
-							SelectNode(_SelNode, true, true); // Wert an einen event/Funktion übergeben
+							SelectNode(currentNode, true, true); // Wert an einen event/Funktion übergeben
 						}
 
 						if (KeyboardModKeyControl(e.Modifiers))
@@ -885,22 +885,22 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						{
 							if (endNode != null)
 							{
-								TreeNode _SelNode = oldNode;
-								SelectNode(_SelNode, true, true);
-								while ((_SelNode != null) && (GetNextVisibleNode(_SelNode) != null) && (_SelNode != endNode))
+								TreeNode currentNode = oldNode;
+								SelectNode(currentNode, true, true);
+								while ((currentNode != null) && (GetNextVisibleNode(currentNode) != null) && (currentNode != endNode))
 								{
-									_SelNode = GetNextVisibleNode(_SelNode);
+									currentNode = GetNextVisibleNode(currentNode);
 									if (KeyboardModKeyShift(e.Modifiers))
 									{
-										if (!IsTreeNodeSelected(_SelNode))
+										if (!IsTreeNodeSelected(currentNode))
 										{
-											SelectNode(_SelNode, true, true);
+											SelectNode(currentNode, true, true);
 										}
 										else
 										{
-											DeselectNode(GetPreviousVisibleNode(_SelNode), true);
-											SelNode = _SelNode;
-											SelectedNode = _SelNode;
+											DeselectNode(GetPreviousVisibleNode(currentNode), true);
+											SelNode = currentNode;
+											SelectedNode = currentNode;
 										}
 									}
 								}
@@ -909,35 +909,35 @@ namespace torneTec.EIF.GUI.Exporter.Base
 						}
 						else
 						{
-							TreeNode _SelNode = oldNode;
+							TreeNode currentNode = oldNode;
 							int nVisibleNodes = ClientRectangle.Height / ItemHeight;
 							for (int i = 0; i < nVisibleNodes; i++)
 							{
-								TreeNode temp = _SelNode;
-								_SelNode = GetNextVisibleNode(_SelNode);
-								if (_SelNode != null)
+								TreeNode temp = currentNode;
+								currentNode = GetNextVisibleNode(currentNode);
+								if (currentNode != null)
 								{
 									if (KeyboardModKeyShift(e.Modifiers))
 									{
-										if (!IsTreeNodeSelected(_SelNode))
+										if (!IsTreeNodeSelected(currentNode))
 										{
-											SelectNode(_SelNode, true, true);
+											SelectNode(currentNode, true, true);
 										}
 										else
 										{
-											DeselectNode(GetPreviousVisibleNode(_SelNode), true);
-											SelNode = _SelNode;
-											SelectedNode = _SelNode;
+											DeselectNode(GetPreviousVisibleNode(currentNode), true);
+											SelNode = currentNode;
+											SelectedNode = currentNode;
 										}
 									}
 								}
 								else
 								{
-									_SelNode = temp;
+									currentNode = temp;
 									break;
 								}
 							}
-							SelectNode(_SelNode, true, true); // Wert an einen event/Funktion übergeben
+							SelectNode(currentNode, true, true); // Wert an einen event/Funktion übergeben
 						}
 
 						if (KeyboardModKeyControl(e.Modifiers))
@@ -953,9 +953,9 @@ namespace torneTec.EIF.GUI.Exporter.Base
 							{
 								if (KeyboardModKeyShift(e.Modifiers))
 								{
-									foreach (TreeNode TreeNode in SelNode.Parent.Nodes)
+									foreach (TreeNode childNode in SelNode.Parent.Nodes)
 									{
-										SelectNode(TreeNode, false, true);
+										SelectNode(childNode, false, true);
 									}
 								}
 								else
@@ -967,9 +967,9 @@ namespace torneTec.EIF.GUI.Exporter.Base
 							{
 								if (KeyboardModKeyShift(e.Modifiers))
 								{
-									foreach (TreeNode TreeNode in SelNode.Nodes)
+									foreach (TreeNode childNode in SelNode.Nodes)
 									{
-										SelectNode(TreeNode, true, true);
+										SelectNode(childNode, true, true);
 									}
 								}
 								else
